@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class CostumeSelctor : MonoBehaviour 
+{
+	void Start () 
+	{
+		
+	}
+	
+	void Update () 
+	{
+	
+	}
+}
