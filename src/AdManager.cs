@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using GoogleMobileAds.Api;
-using Parse;
 using Common.Signal;
 using UnityEngine.Advertisements;
 using Game;

@@ -51,7 +51,7 @@ public class BrandPlacer : MonoBehaviour {
 	}
 	void OnClick()
 	{
-		if(Game.GameController.Instance.GetCurrentState() == Game.GameState.INGAME)
+		if(Game.GameController.Instance.GetCurrentState() == Game.GameController.GameState.PLAYING)
 		{
 			Game.GameSignals.ADD_COINS.ClearParameters();
 			Game.GameSignals.ADD_COINS.AddParameter("data", 5);
@@ -70,7 +70,7 @@ public class BrandPlacer : MonoBehaviour {
 		// Progress advances only in INGAME, so pausing freezes the flight.
 		while(flightPercentage < 1)
 		{
-			if(Game.GameController.Instance.GetCurrentState() == Game.GameState.INGAME)
+			if(Game.GameController.Instance.GetCurrentState() == Game.GameController.GameState.PLAYING)
 			{
 				transform.localPosition = Vector3.Lerp(initPos,curPos,flightPercentage);	
 				

@@ -209,7 +209,7 @@ namespace Game
 		void LateUpdate()
 		{
 			// Outside INGAME the idle animation is forced every frame.
-			if(GameController.Instance.GetCurrentState() == GameState.INGAME && bantaySprt.gameObject.activeInHierarchy)
+			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING && bantaySprt.gameObject.activeInHierarchy)
 				BantayBehaviour();
 			else
 				bantay_anim.Play(DEPRESS_ANIM);

@@ -83,7 +83,7 @@ namespace Game
 		{
 			// The collider is switched off so the same coin cannot pay twice while "Coin Get"
 			// plays.
-			if(GameController.Instance.GetCurrentState() == GameState.INGAME)
+			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING)
 			{
 				GameSignals.ADD_COINS.ClearParameters();
 				GameSignals.ADD_COINS.AddParameter("data", minCoinValue);
@@ -123,7 +123,7 @@ namespace Game
 		
 		// Update is called once per frame
 		void Update () {
-			if(gc.GetCurrentState() == GameState.INGAME)
+			if(gc.GetCurrentState() == GameController.GameState.PLAYING)
 			{
 				transform.localPosition -= new Vector3(0,fallSpeed * Time.deltaTime,0);
 				// Below y = -4 a new coroutine starts every frame until the first one hides the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Model;
 
 namespace Game {
 	using System.Collections;

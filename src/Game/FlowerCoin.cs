@@ -40,7 +40,7 @@ namespace Game
 		// Update is called once per frame
 		void Update () {
 			
-			if(GameController.Instance.GetCurrentState() == GameState.INGAME)
+			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING)
 			{
 				coin_Anim.Play();
 				

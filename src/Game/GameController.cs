@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Common.Signal;
-using GameFramework.Coroutine;
 
 
-using CoroutineBlaster.Coroutine;
-using CoroutineBlaster.Extender;
 
 namespace Game
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Common.Signal;
-using Data.User.Progress;
 using Game;
-using Game.Camera;
 
 namespace Game
 {

@@ -127,7 +127,7 @@ namespace Game
         /// </summary>
         private void FixedUpdate()
         {
-            if (gc.GetCurrentState() == GameState.GAMEPLAY && isFalling)
+            if (gc.GetCurrentState() == GameController.GameState.PLAYING && isFalling)
             {
                 GuavaBehaviour();
             }
@@ -274,7 +274,7 @@ namespace Game
         
         void GuavaBehaviour()
         {
-            if (gc.GetCurrentState() == GameState.GAMEPLAY && isFalling)
+            if (gc.GetCurrentState() == GameController.GameState.PLAYING && isFalling)
             {
                 this.transform.localPosition -= new Vector3(0, fallspeed * Time.deltaTime, 0);
 

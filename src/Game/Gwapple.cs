@@ -132,7 +132,7 @@ namespace Game{
 		void ActivateAbility()
 		{
 			// Clicks outside the RUNNING state do nothing and start no cooldown.
-			if(GameController.Instance.GetCurrentState() == GAMESTATE.RUNNING)
+			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING)
 			{
 				gwapple_anim.transform.localPosition = activateOffset;
 				// Once the activate clip ends, the character goes back to idle at its rest
@@ -157,7 +157,7 @@ namespace Game{
 		void Update () {
 			// Counts down only while the game runs and the power is used, so pausing freezes the
 			// remaining time.
-			if(GameController.Instance.GetCurrentState() == GAMESTATE.RUNNING && !me_collisionBox.enabled)
+			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING && !me_collisionBox.enabled)
 			{
 				cooldown -= Time.deltaTime;
 				

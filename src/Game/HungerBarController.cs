@@ -164,7 +164,7 @@ namespace Game
 
 		void FixedUpdate()
 		{
-			if(GameController.Instance.GetCurrentState() == GameController.GameState.Playing)
+			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING)
 			{
 				// The drain per physics step is 0.03 plus the progression value. At Unity's
 				// default 50 steps per second, the base rate empties a 55-unit bar in about 37

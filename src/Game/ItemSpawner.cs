@@ -6,7 +6,6 @@
 
 using UnityEngine;
 using System.Collections;
-using Parse;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -184,7 +183,7 @@ namespace Game{
 		IEnumerator Spawning(){
 			yield return new WaitForSeconds (2f);
 			while(true){
-				if(gc_instance.GetCurrentState() == GAMESTATE.RUNNING && isPatternDone){
+				if(gc_instance.GetCurrentState() == GameController.GameState.PLAYING && isPatternDone){
 					// Range(0,100) gives 0..99, so <= 60 passes on 61 of 100 values.
 					if(UnityEngine.Random.Range(0,100) <=coinSpawnChance){
 						ReleaseTheCoin();

@@ -57,7 +57,7 @@ namespace Game
 			{
 				while (true) 
 				{
-					if (GameController.Instance.GetCurrentState () == GameController.GameState.Playing)
+					if (GameController.Instance.GetCurrentState () == GameController.GameState.PLAYING)
 					{
 						output = TM.Call<int>("getCallState");
 						switch (output) 
@@ -130,7 +130,7 @@ namespace Game
 
 		void OnApplicationFocus(bool focusStatus)
 		{
-			if(GameController.Instance.GetCurrentState()==GameController.GameState.Playing)
+			if(GameController.Instance.GetCurrentState()==GameController.GameState.PLAYING)
 			{
 				// Losing focus only records the pause. Regaining focus opens the pause menu, so
 				// the player resumes deliberately.

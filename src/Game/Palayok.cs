@@ -183,7 +183,7 @@ namespace Game {
         /// not.
         /// </summary>
         void Update () {
-            if(GameController.Instance.GetCurrentState() == GameController.GameState.STATE_GAME){
+            if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING){
                 if(abilityOn)
                 {
                     abilityDuration -= Time.deltaTime;
@@ -257,7 +257,7 @@ namespace Game {
             // place. At 0.4 per second the bird reaches 85% in about 2.1 s, and the last 15% at
             // 0.1 per second takes about 1.5 s more, giving a slow landing.
             while(flightPercentage < 1.0f){
-                if(GameController.Instance.GetCurrentState() == GameController.GameState.STATE_GAME){
+                if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING){
                     if(!bird_anim.Playing){
                         bird_anim.Play();
                     }
@@ -298,7 +298,7 @@ namespace Game {
 
                 bird_anim.Play(BIRD_FLYBY_ANIM);
                 while(flightPercentage < 1.0f){
-                    if(GameController.Instance.GetCurrentState() == GameController.GameState.STATE_GAME){
+                    if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING){
                         if(!bird_anim.Playing){
                             bird_anim.Play();
                         }

@@ -9,7 +9,6 @@ using UnityEngine.Advertisements;
 using Common.Signal;
 using Game;
 using Common;
-using Game.Model;
 using BestHTTP;
 using BestHTTP.JSON;
 using System;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common.Signal;
-using Game.Camera;
 
 namespace Game
 {

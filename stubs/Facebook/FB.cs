@@ -1,0 +1,112 @@
+// Stand-in for the Facebook SDK: log-in answers with the user id and name of the settings
+// GUAVA_FB_ID and GUAVA_FB_NAME and fails when no id is set; a shared link reports success.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+	public delegate void InitDelegate();
+
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+	public enum HttpMethod
+	{
+		GET,
+		POST
+	}
+
+	public interface IResult
+	{
+		string Error { get; }
+		IDictionary<string, object> ResultDictionary { get; }
+	}
+
+	public interface ILoginResult : IResult
+	{
+	}
+
+	public interface IGraphResult : IResult
+	{
+	}
+
+	public interface IShareResult : IResult
+	{
+	}
+
+	class Result : ILoginResult, IGraphResult, IShareResult
+	{
+		public string Error { get; set; }
+		public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
+	}
+
+	public class AccessToken
+	{
+		public static AccessToken CurrentAccessToken { get; internal set; }
+
+		public string UserId { get; internal set; }
+	}
+
+	public static class FB
+	{
+		public static bool IsInitialized { get; private set; }
+
+		public static bool IsLoggedIn
+		{
+			get { return AccessToken.CurrentAccessToken != null; }
+		}
+
+		public static void Init(InitDelegate onInitComplete = null)
+		{
+			IsInitialized = true;
+			if (onInitComplete != null)
+			{
+				onInitComplete();
+			}
+		}
+
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		{
+			string id = Environment.GetEnvironmentVariable("GUAVA_FB_ID");
+			Result result = new Result();
+			if (string.IsNullOrEmpty(id))
+			{
+				result.Error = "Log-in failed";
+			}
+			else
+			{
+				AccessToken.CurrentAccessToken = new AccessToken { UserId = id };
+			}
+			callback(result);
+		}
+
+		/// <summary>Answers "/me" with the user's id and name.</summary>
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+		{
+			Result result = new Result();
+			if (IsLoggedIn && query.StartsWith("/me"))
+			{
+				result.ResultDictionary["id"] = AccessToken.CurrentAccessToken.UserId;
+				result.ResultDictionary["name"] = Environment.GetEnvironmentVariable("GUAVA_FB_NAME") ?? "";
+			}
+			else
+			{
+				result.Error = "Not logged in";
+			}
+			callback(result);
+		}
+
+		public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
+		{
+			Debug.Log("[facebook] shared: " + contentDescription);
+			callback(new Result());
+		}
+
+		/// <summary>Host: logs out, for tests.</summary>
+		public static void Reset()
+		{
+			AccessToken.CurrentAccessToken = null;
+			IsInitialized = false;
+		}
+	}
+}
