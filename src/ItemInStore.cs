@@ -175,8 +175,7 @@ public class ItemInStore : MonoBehaviour
 
 		if(itemType == Game.ItemType.COSTUME)
 		{
-			// The saved string must equal the case label exactly; the Valentine case reads
-			// "VALENTINE_COSTUME" while the enum member is VALENTINES_COSTUME.
+			// The saved string must equal the case label exactly, the StoreItem name the store saves.
 			switch(PlayerPrefs.GetString("selectedCostume", "DEFAULT_COSTUME"))
 			{
 				case "DEFAULT_COSTUME":
@@ -228,7 +227,7 @@ public class ItemInStore : MonoBehaviour
 					}
 					break;
 
-				case "VALENTINE_COSTUME":
+				case "VALENTINES_COSTUME":
 				if(item == Game.StoreItem.VALENTINES_COSTUME)
 					{
 						SetItemActive();

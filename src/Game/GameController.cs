@@ -394,6 +394,11 @@ namespace Game
 			{
 				PlayerPrefs.SetInt("powerupused",totalPowerUpUsed);
 			}
+
+			if(Game.Bantay.Instance != null)
+			{
+				Game.Bantay.Instance.OnEndGamex();
+			}
 			
 			StartCoroutine(DelayResults());
 		}
@@ -527,6 +532,11 @@ namespace Game
 			ItemSpawner.Instance.OnStartGamex();
 			
 			TamadController.Instance.ToogleGameStartx();
+
+			if(Game.Bantay.Instance != null)
+			{
+				Game.Bantay.Instance.OnStartGamex();
+			}
 
 			CoinInformer.Instance.StartGame();
 			AndroidSoftKey.Instance.SetCurrentPanel (AndroidSoftKey.Panel.INGAME_PLAYING);

@@ -548,7 +548,6 @@ namespace Game
 					break;
 				case(StoreItem.IRONSTOMACH): 
 					PlayerPrefs.SetInt("sg_active", 1);
-					curSelectedCostume = costumes[11];
 					Analytics.CustomEvent("Buy_IronStomach", new Dictionary<string, object>());
 					powerups[0].PurchaseItem(true);
 					break;
@@ -934,35 +933,35 @@ namespace Game
 			{
 				case(StoreItem.SUNFLOWER): 
 					GameSignals.UPDATE_LEVEL_DISPLAY.ClearParameters();
-					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("sfpn_lvl",dataMap["Sunflower"].UpgradeCurrentLevel);
+					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("dataflower",dataMap["Sunflower"].UpgradeCurrentLevel);
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("sfpn_price",dataMap["Sunflower"].GetPriceForLevel());
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("sfpn_descp",dataMap["Sunflower"].GetDescription());
 					GameSignals.UPDATE_LEVEL_DISPLAY.Dispatch();
 				break;
 				case(StoreItem.BANTAY): 
 					GameSignals.UPDATE_LEVEL_DISPLAY.ClearParameters();
-					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("bypn_lvl",dataMap["Bantay"].UpgradeCurrentLevel);
+					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("databantay",dataMap["Bantay"].UpgradeCurrentLevel);
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("bypn_price",dataMap["Bantay"].GetPriceForLevel());
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("bypn_descp",dataMap["Bantay"].GetDescription());
 					GameSignals.UPDATE_LEVEL_DISPLAY.Dispatch();
 				break;
 				case(StoreItem.BIRD): 
 					GameSignals.UPDATE_LEVEL_DISPLAY.ClearParameters();
-					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("bdpn_lvl",dataMap["Bird"].UpgradeCurrentLevel);
+					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("databird",dataMap["Bird"].UpgradeCurrentLevel);
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("bdpn_price",dataMap["Bird"].GetPriceForLevel());
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("bdpn_descp",dataMap["Bird"].GetDescription());
 					GameSignals.UPDATE_LEVEL_DISPLAY.Dispatch();
 				break;
 				case(StoreItem.GWAPPLE): 
 					GameSignals.UPDATE_LEVEL_DISPLAY.ClearParameters();
-					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("gppn_lvl",dataMap["Guapple"].UpgradeCurrentLevel);
+					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("datagwapple",dataMap["Guapple"].UpgradeCurrentLevel);
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("gppn_price",dataMap["Guapple"].GetPriceForLevel());
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("gppn_descp",dataMap["Guapple"].GetDescription());
 					GameSignals.UPDATE_LEVEL_DISPLAY.Dispatch();
 				break;
 				case(StoreItem.HUNGERBAR): 
 					GameSignals.UPDATE_LEVEL_DISPLAY.ClearParameters();
-					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("hbpn_lvl",dataMap["Hunger Bar"].UpgradeCurrentLevel);
+					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("datahungerbar",dataMap["Hunger Bar"].UpgradeCurrentLevel);
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("hbpn_price",dataMap["Hunger Bar"].GetPriceForLevel());
 					GameSignals.UPDATE_LEVEL_DISPLAY.AddParameter("hbpn_descp",dataMap["Hunger Bar"].GetDescription());
 					GameSignals.UPDATE_LEVEL_DISPLAY.Dispatch();
