@@ -16,7 +16,7 @@ public class GooglePlaySaveManager : MonoBehaviour
 		}
 	}
 
-	private string RequestServerDataURL = "http://203.0.113.10/api/v1/players/googledata?";
+	[SerializeField]private string RequestServerDataURL = "http://203.0.113.10/api/v1/players/googledata?";
 	private string xAuthorization = "YOUR_X_AUTHORIZATION_TOKEN";
 	private string API_KEY = "YOUR_API_KEY";
 

@@ -76,6 +76,7 @@ namespace Game {
         [SerializeField]
         int adLeft;
 
+        [SerializeField]
         string GetTimeURL = "http://203.0.113.10/api/v1/game/date";
 
         void OxnGUI() {

@@ -89,8 +89,11 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Runs one frame of 1/60 s.</summary>
-		public static void Step(Action input = null)
+		/// <summary>
+		/// Runs one frame of 1/60 s. The host's input (touches, keys) comes before the scripts'
+		/// Update, its taps after it, where the UI manager's own Update would raise them.
+		/// </summary>
+		public static void Step(Action input = null, Action taps = null)
 		{
 			frame++;
 			now += FrameTime;
@@ -108,6 +111,7 @@ namespace UnityEngine
 			FinishRequests();
 			RunStarts();
 			CallAll("Update");
+			taps?.Invoke();
 			ResumeCoroutines(false);
 			CallAll("LateUpdate");
 			CallAll("OnGUI");
@@ -166,6 +170,7 @@ namespace UnityEngine
 			pending.Clear();
 			Scenes.Clear();
 			sceneToLoad = null;
+			lastException = null;
 			QuitRequested = false;
 			now = fixedNow = 0;
 			frame = 0;
@@ -336,9 +341,17 @@ namespace UnityEngine
 			return true;
 		}
 
+		static string lastException;
+
+		/// <summary>Logs an exception; the same one again is collapsed, as Unity's console can.</summary>
 		internal static void LogException(Exception e, string where)
 		{
-			Output("[exception] " + e.GetType().Name + ": " + e.Message + " (in " + where + ")");
+			string line = "[exception] " + e.GetType().Name + ": " + e.Message + " (in " + where + ")";
+			if (line != lastException)
+			{
+				lastException = line;
+				Output(line);
+			}
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -69,6 +69,7 @@ namespace UnityEngine
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			var pairs = new List<(Component from, Component to)>();
 			GameObject root = CloneTree(source, parent, map, pairs);
+			root.name = source.name + "(Clone)";
 			foreach (var (from, to) in pairs)
 			{
 				foreach (FieldInfo field in SerializedFields(from.GetType()))

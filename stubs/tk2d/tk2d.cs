@@ -82,14 +82,18 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		playing = true;
 	}
 
-	/// <summary>Resumes the current clip.</summary>
+	/// <summary>Resumes the current clip, or plays the default one.</summary>
 	public void Play()
 	{
-		if (clip != null && !playing)
+		if (clip == null)
+		{
+			clip = new tk2dSpriteAnimationClip { name = "Default" };
+		}
+		if (!playing)
 		{
 			clipTime = 0;
 		}
-		playing = clip != null;
+		playing = true;
 	}
 
 	public void Stop()
