@@ -9,7 +9,6 @@ namespace GoogleMobileAds.Api
 {
 	public enum AdPosition
 	{
-		Top,
 		Bottom
 	}
 

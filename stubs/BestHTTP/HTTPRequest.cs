@@ -21,7 +21,6 @@ namespace BestHTTP
 
 	public class HTTPResponse
 	{
-		public int StatusCode { get; internal set; }
 		public byte[] Data { get; internal set; }
 
 		public string DataAsText
@@ -89,7 +88,7 @@ namespace BestHTTP
 		{
 			using var timeout = new System.Threading.CancellationTokenSource(Timeout);
 			HttpResponseMessage answer = await client.SendAsync(message, timeout.Token);
-			return new HTTPResponse { StatusCode = (int)answer.StatusCode, Data = await answer.Content.ReadAsByteArrayAsync() };
+			return new HTTPResponse { Data = await answer.Content.ReadAsByteArrayAsync() };
 		}
 
 		public object Current

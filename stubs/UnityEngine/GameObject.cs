@@ -131,17 +131,11 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return go.tag; }
-			set { go.tag = value; }
 		}
 
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
-		}
-
-		public void SendMessage(string methodName)
-		{
-			go.SendMessage(methodName);
 		}
 	}
 

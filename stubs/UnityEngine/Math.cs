@@ -49,7 +49,6 @@ namespace UnityEngine
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
@@ -178,11 +177,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime
 		{
 			get { return 0.02f; }
-		}
-
-		public static float time
-		{
-			get { return (float)Engine.now; }
 		}
 	}
 }

@@ -32,12 +32,11 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public bool useGravity = true;
-		public float mass = 1;
 
-		/// <summary>A force over one physics step.</summary>
+		/// <summary>A force over one physics step, on a mass of 1.</summary>
 		public void AddForce(Vector3 force)
 		{
-			velocity += force / mass * Time.fixedDeltaTime;
+			velocity += force * Time.fixedDeltaTime;
 		}
 	}
 

@@ -66,7 +66,7 @@ namespace UnityEngine.SocialPlatforms
 		readonly User user = new User();
 
 		/// <summary>The achievements reported while signed in, and their progress.</summary>
-		public readonly Dictionary<string, double> Reported = new Dictionary<string, double>();
+		readonly Dictionary<string, double> reported = new Dictionary<string, double>();
 
 		public ILocalUser localUser
 		{
@@ -77,14 +77,14 @@ namespace UnityEngine.SocialPlatforms
 		{
 			if (user.authenticated)
 			{
-				Reported[achievementID] = progress;
+				reported[achievementID] = progress;
 			}
 			callback(user.authenticated);
 		}
 
 		public void ShowAchievementsUI()
 		{
-			Debug.Log("Achievements: " + (Reported.Count == 0 ? "none" : string.Join(", ", Reported.Keys)));
+			Debug.Log("Achievements: " + (reported.Count == 0 ? "none" : string.Join(", ", reported.Keys)));
 		}
 	}
 }
