@@ -135,23 +135,22 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			QuitRequested = true;
-			foreach (MonoBehaviour behaviour in behaviours.ToArray())
-			{
-				if (behaviour.isOn)
-				{
-					Send(behaviour, "OnApplicationQuit");
-				}
-			}
+			SendToActive("OnApplicationQuit");
 		}
 
 		/// <summary>Sends OnApplicationFocus to every active script.</summary>
 		public static void Focus(bool focus)
 		{
+			SendToActive("OnApplicationFocus", focus);
+		}
+
+		static void SendToActive(string message, params object[] args)
+		{
 			foreach (MonoBehaviour behaviour in behaviours.ToArray())
 			{
 				if (behaviour.isOn)
 				{
-					Send(behaviour, "OnApplicationFocus", focus);
+					Send(behaviour, message, args);
 				}
 			}
 		}

@@ -42,18 +42,17 @@ namespace UnityEngine
 			return name + " (" + GetType().Name + ")";
 		}
 
+		/// <summary>The copy stands where the original stands.</summary>
 		public static Object Instantiate(Object original)
 		{
-			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
-			GameObject copy = Clone(source, null);
-			Engine.Refresh(copy);
-			return original is Component ? copy.GetComponent(original.GetType()) : copy;
+			Transform source = (original is Component c ? c.gameObject : (GameObject)original).transform;
+			return Instantiate(original, source.position, source.rotation);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
-			GameObject copy = Clone(source, null);
+			GameObject copy = Clone(source);
 			copy.transform.position = position;
 			copy.transform.rotation = rotation;
 			Engine.Refresh(copy);
@@ -64,11 +63,11 @@ namespace UnityEngine
 		/// Copies the hierarchy with the serialized fields (public or [SerializeField]) of every
 		/// component, and points references inside it at the copies, as Unity does.
 		/// </summary>
-		static GameObject Clone(GameObject source, Transform parent)
+		static GameObject Clone(GameObject source)
 		{
 			var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			var pairs = new List<(Component from, Component to)>();
-			GameObject root = CloneTree(source, parent, map, pairs);
+			GameObject root = CloneTree(source, null, map, pairs);
 			root.name = source.name + "(Clone)";
 			foreach (var (from, to) in pairs)
 			{
