@@ -67,7 +67,7 @@ public class BrandPlacer : MonoBehaviour {
 	{
 		adBird.scale = new Vector3(-1,1,1);
 		
-		// Progress advances only in INGAME, so pausing freezes the flight.
+		// Progress advances only in PLAYING, so pausing freezes the flight.
 		while(flightPercentage < 1)
 		{
 			if(Game.GameController.Instance.GetCurrentState() == Game.GameController.GameState.PLAYING)

@@ -14,17 +14,17 @@ public class DragScroll : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		if(Input.GetTouch(0).phase == TouchPhase.Began)
+		if(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
 		{
 			// Drag offsets build on the scroll value taken at touch start, not on the live value.
 			val = scroll.Value;
 			initYPos = Input.GetTouch(0).position.y;
 		}
-		else if(Input.GetTouch(0).phase == TouchPhase.Stationary)
+		else if(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Stationary)
 		{
 			initYPos = Input.GetTouch(0).position.y;
 		}
-		else if(Input.GetTouch(0).phase == TouchPhase.Moved)
+		else if(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)
 		{
 			// Moves within 2 pixels of the last stationary position are ignored.
 			if(initYPos < Input.GetTouch(0).position.y - 2)
@@ -50,7 +50,7 @@ public class DragScroll : MonoBehaviour
 				
 			}
 		}
-		else if(Input.GetTouch(0).phase == TouchPhase.Ended)
+		else if(Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended)
 		{	
 			initYPos = 0;
 		}

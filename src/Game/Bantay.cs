@@ -208,7 +208,7 @@ namespace Game
 		
 		void LateUpdate()
 		{
-			// Outside INGAME the idle animation is forced every frame.
+			// Outside PLAYING the idle animation is forced every frame.
 			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING && bantaySprt.gameObject.activeInHierarchy)
 				BantayBehaviour();
 			else

@@ -4,7 +4,7 @@ using System.Collections;
 namespace Game
 {
 	/// <summary>
-	/// Coin launched upward by physics; it is hidden as soon as the game leaves INGAME.
+	/// Coin launched upward by physics; it is hidden as soon as the game leaves PLAYING.
 	/// </summary>
 	public class FlowerCoin : Coin {
 		tk2dSpriteAnimator me_anim;

@@ -131,7 +131,7 @@ namespace Game{
 		
 		void ActivateAbility()
 		{
-			// Clicks outside the RUNNING state do nothing and start no cooldown.
+			// Clicks outside the PLAYING state do nothing and start no cooldown.
 			if(GameController.Instance.GetCurrentState() == GameController.GameState.PLAYING)
 			{
 				gwapple_anim.transform.localPosition = activateOffset;

@@ -236,7 +236,7 @@ namespace Game
 			}
 			else
 			{
-				// Outside the Playing state, any shake is stopped and the scale is reset every
+				// Outside the PLAYING state, any shake is stopped and the scale is reset every
 				// step.
 				this.gameObject.transform.localScale = Vector3.one;
 				iTween.Stop(this.gameObject);

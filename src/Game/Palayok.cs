@@ -51,7 +51,7 @@ namespace Game {
 
             GameSignals.START_GAME.AddListener(OnStartGame);
             GameSignals.PAUSE_GAME.AddListener(OnPauseGame);
-            GameSignals.END_GAME.AddListener(OnStartGame);
+            GameSignals.END_GAME.AddListener(OnEndGame);
 
             // Must read the scene position before moving to StartPos, or the bird would fly in to
             // its own start point.
@@ -177,7 +177,7 @@ namespace Game {
          }
 
         /// <summary>
-        /// Runs only in STATE_GAME. While the ability is on, it counts down abilityDuration.
+        /// Runs only in PLAYING. While the ability is on, it counts down abilityDuration.
         /// Otherwise it counts stayDuration while the bird is tappable, counts the cooldown while
         /// it is away, and once stayDuration drops below zero it flies out if tappable, or in if
         /// not.
@@ -253,7 +253,7 @@ namespace Game {
 
             bird_anim.Play(BIRD_FLYBY_ANIM);
 
-            // Progress holds while the game is not in STATE_GAME, so a pause freezes the bird in
+            // Progress holds while the game is not in PLAYING, so a pause freezes the bird in
             // place. At 0.4 per second the bird reaches 85% in about 2.1 s, and the last 15% at
             // 0.1 per second takes about 1.5 s more, giving a slow landing.
             while(flightPercentage < 1.0f){

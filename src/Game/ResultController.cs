@@ -355,10 +355,10 @@ namespace Game {
             score_text.text = PersistentData.Instance.GetPrevScore().ToString();
             topScore_text.text = savedTopScore.ToString();
 
-            if (score >= 140) {
+            if (PersistentData.Instance.GetPrevScore() >= 140) {
                 result_text.text = "MARIE LOVES\nYOU!";
                 result_sprt.SetSprite("maria6");
-            } else if (score >= 80) {
+            } else if (PersistentData.Instance.GetPrevScore() >= 80) {
                 result_text.text = "MARIE IS\nIMPRESSED!";
                 result_sprt.SetSprite("maria5");
             } else {
