@@ -23,6 +23,7 @@ public class FacebookManager : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
+		FB.Init();
 		GameSignals.ON_SHARE_SCORE.AddListener(OnShareScore);
 	}
 
@@ -33,10 +34,6 @@ public class FacebookManager : MonoBehaviour
 
 	public void Login()
 	{
-		if(!FB.IsInitialized)
-		{
-			FB.Init();
-		}
 		FB.LogInWithReadPermissions(new List<string>{"public_profile","user_friends"},OnLogin);
 	}
 

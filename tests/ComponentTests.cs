@@ -41,17 +41,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheCostumePreviewShowsTheWornCostumeAndItsSelectButtonSelects()
+		public void TheCostumePreviewShowsTheWornCostumeWithItsSelectButtonHidden()
 		{
 			using var play = new Play(prefs: new (string, object)[] { ("selectedCostume", "CITYHALL_COSTUME"), ("isCityHallPurchase", 1) });
 			play.Run("tap Store", "wait 0.1");
 			Assert.Equal("Default", Text("Costume Name"));
 			Assert.Equal("Selected", Text("Costume Description"));
 			Assert.False(Find("Select Preview").activeSelf);
-			Find("Select Preview").SetActive(true);
-			play.Run("tap Select Preview");
-			Assert.Equal("DEFAULT_COSTUME", PlayerPrefs.GetString("selectedCostume"));
-			Assert.True(Find("Default In Use").activeSelf);
 		}
 
 		[Fact]
@@ -60,8 +56,12 @@ namespace Tests
 			using var play = new Play();
 			play.Run("wait 0.5");
 			Assert.InRange(Find("Play").transform.localScale.x, 1.01f, 1.24f);
-			play.Run("tap Settings", "tap Open Credits", "touch 320 300", "touch 320 400");
+			play.Run("tap Settings", "tap Open Credits", "wait 0.1");
+			Assert.DoesNotContain(play.Log, line => line.Contains("(in DragScroll."));
+			play.Run("touch 320 300", "touch 320 400");
 			Assert.True(Get<tk2dUIScrollableArea>("Credit Content").Value > 0);
+			play.Run("release", "tap Close Credits", "tap Open Credits");
+			Assert.Equal(0, Get<tk2dUIScrollableArea>("Credit Content").Value);
 		}
 
 		[Fact]

@@ -42,6 +42,7 @@ namespace Tests
 			using var play = new Play();
 			play.Run("tap Help");
 			Assert.Equal("1/8", Text("Page Number"));
+			Assert.StartsWith("Eating guavas is the main goal", Text("Page Text"));
 			play.Run("tap Previous Page");
 			Assert.Equal("8/8", Text("Page Number"));
 			Assert.Equal("USING UPGRADES", Text("Page Header"));

@@ -187,6 +187,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheRoundsEndTurnsTheLandedBirdsTapBoxOff()
+		{
+			using var play = new Play(prefs: ("Palayok_Level", 1));
+			StartRound(play);
+			Assert.True(play.WaitFor(() => Tappable("Bird"), 5));
+			Send(GameSignals.END_GAME);
+			Assert.False(Get<BoxCollider>("Bird").enabled);
+		}
+
+		[Fact]
 		public void GuappleRefillsHungerAndComesBackAfterItsUpgradedCooldown()
 		{
 			using var play = new Play(prefs: ("Gwapple_Level", 5));

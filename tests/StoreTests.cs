@@ -39,7 +39,10 @@ namespace Tests
 			Assert.Equal("CITYHALL_COSTUME", PlayerPrefs.GetString("selectedCostume"));
 			Assert.True(Find("City Hall In Use").activeSelf);
 			Assert.False(Find("Default In Use").activeSelf);
+			int selects = 0;
+			GameSignals.SELECT_UPGRADE.AddListener(p => selects++);
 			play.Run("tap Select Default");
+			Assert.Equal(1, selects);
 			Assert.Equal("DEFAULT_COSTUME", PlayerPrefs.GetString("selectedCostume"));
 			Assert.True(Find("Select City Hall").activeSelf);
 			play.Run("tap Buy Sentai", "tap Buy");
@@ -75,7 +78,9 @@ namespace Tests
 		public void TheChosenCostumeAndBackgroundShowOnTheNextLoad()
 		{
 			using var play = new Play(prefs: new (string, object)[] { ("chbg_lock", 1), ("isValentinesPurchase", 1), ("Bantay_Level", 1), ("Flower_Level", 1), ("Palayok_Level", 1) });
-			play.Run("tap Store", "wait 0.1", "tap Select Valentines", "tap Backgrounds Tab", "wait 0.1", "tap Select City Hall Backdrop", "tap Back To Game", "wait 0.1");
+			play.Run("tap Store", "wait 0.1", "tap Select Valentines", "tap Backgrounds Tab", "wait 0.1");
+			Assert.False(Tappable("Buy GMA Backdrop"));
+			play.Run("tap Select City Hall Backdrop", "tap Back To Game", "wait 0.1");
 			Assert.Equal("Valentines(Clone)", Art("Juan"));
 			Assert.Equal("City Hall(Clone)", Art("Background"));
 			Assert.Equal("CityHall(Clone)", Art("Bantay"));
@@ -114,6 +119,16 @@ namespace Tests
 				play.Run("tap Play From Store", "wait 0.1");
 				Assert.True(Find("Setup").activeSelf);
 			}
+		}
+
+		[Fact]
+		public void BackFromTheStoreTheResultsJudgeTheStoredScore()
+		{
+			using var play = new Play();
+			Send(GameSignals.SHOW_RESULTS, ("data", true), ("score", 157));
+			play.Run("tap Go To Store", "wait 0.1", "tap Back To Game", "wait 0.1");
+			Assert.Equal("157", Text("Score Result"));
+			Assert.Equal("MARIE LOVES\nYOU!", Text("Verdict"));
 		}
 
 		[Theory]

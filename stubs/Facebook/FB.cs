@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK: log-in answers with the user id and name of the settings
-// GUAVA_FB_ID and GUAVA_FB_NAME and fails when no id is set; a shared link reports success.
+// GUAVA_FB_ID and GUAVA_FB_NAME and fails when no id is set; a shared link reports success. Both
+// are refused before FB.Init, as the SDK refuses them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,12 +68,12 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			string id = Environment.GetEnvironmentVariable("GUAVA_FB_ID");
-			Result result = new Result();
-			if (string.IsNullOrEmpty(id))
+			Result result = Answer();
+			if (result.Error == null && string.IsNullOrEmpty(id))
 			{
 				result.Error = "Log-in failed";
 			}
-			else
+			else if (result.Error == null)
 			{
 				AccessToken.CurrentAccessToken = new AccessToken { UserId = id };
 			}
@@ -97,8 +98,18 @@ namespace Facebook.Unity
 
 		public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
 		{
-			Debug.Log("[facebook] shared: " + contentDescription);
-			callback(new Result());
+			Result result = Answer();
+			if (result.Error == null)
+			{
+				Debug.Log("[facebook] shared: " + contentDescription);
+			}
+			callback(result);
+		}
+
+		/// <summary>An empty result, refused with an error when FB.Init has not been called.</summary>
+		static Result Answer()
+		{
+			return new Result { Error = IsInitialized ? null : "FB.Init() has not been called" };
 		}
 
 		/// <summary>Host: logs out, for tests.</summary>
