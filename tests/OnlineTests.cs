@@ -59,7 +59,7 @@ namespace Tests
 		public void ARoundEndSavesToTheServerAndSigningInLoadsItBackBehindTheBlocker()
 		{
 			const string gmail = "saver@example.com";
-			using (var play = new Play(online: true, prefs: new (string, object)[] { ("STORED_COINS", 120), ("Bantay_Level", 2), ("isGMAPurchase", 1) }))
+			using (var play = new Play(online: true, prefs: new (string, object)[] { ("STORED_COINS", 120), ("Bantay_Level", 2), ("Palayok_Level", 1), ("isGMAPurchase", 1) }))
 			{
 				SignIn(gmail);
 				play.Run("tap Achievements", "wait 1", "tap Play", "tap Start");
@@ -77,6 +77,8 @@ namespace Tests
 				Assert.Equal(2, PlayerPrefs.GetInt("Bantay_Level"));
 				Assert.Equal(1, PlayerPrefs.GetInt("isGMAPurchase"));
 				Assert.True(Find("Bantay").activeSelf);
+				Assert.True(Find("Bird").activeSelf);
+				Assert.DoesNotContain(play.Log, line => line.Contains("Palayok"));
 				Assert.StartsWith("Syncing Data", Text("Blocker Text"));
 				play.Run("wait 3");
 				Assert.False(Find("Blocker").activeSelf);

@@ -91,7 +91,9 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Runs one frame of 1/60 s. The host's input (touches, keys) comes before the scripts'
-		/// Update, its taps after it, where the UI manager's own Update would raise them.
+		/// Update, its taps after it, where the UI manager's own Update would raise them. A script
+		/// enabled before Update starts before it; one enabled in Update, a tap or a coroutine starts
+		/// before LateUpdate, as in Unity.
 		/// </summary>
 		public static void Step(Action input = null, Action taps = null)
 		{
@@ -113,6 +115,7 @@ namespace UnityEngine
 			CallAll("Update");
 			taps?.Invoke();
 			ResumeCoroutines(false);
+			RunStarts();
 			CallAll("LateUpdate");
 			CallAll("OnGUI");
 			ResumeCoroutines(true);
