@@ -38,10 +38,7 @@ public class BrandPlacer : MonoBehaviour {
 		curPos = initPos - (Vector3.right * 5);
 	}
 	
-	/// <summary>
-	/// The listener is removed only on quit; destroying the object earlier leaves it registered.
-	/// </summary>
-	void OnApplicationQuit()
+	void OnDestroy()
 	{
 		Game.GameSignals.START_GAME.RemoveListener(OnStartGame);	
 	}

@@ -55,8 +55,9 @@ public class DragScroll : MonoBehaviour
 			initYPos = 0;
 		}
 		
-		// initYPos is reset to 0 only when a touch ends, so this runs between touches.
-		if(dragForce <= 0 && initYPos == 0)
+		// initYPos is reset to 0 only when a touch ends, so the last drag carries on between
+		// touches until its force has run out.
+		if(dragForce > 0 && initYPos == 0)
 		{
 			if(isSwipeUp)
 			{

@@ -16,7 +16,7 @@ public class GooglePlaySaveManager : MonoBehaviour
 		}
 	}
 
-	[SerializeField]private string RequestServerDataURL = "http://203.0.113.10/api/v1/players/googledata?";
+	[SerializeField]private string RequestServerDataURL = "https://203.0.113.10/api/v1/players/googledata?";
 	private string xAuthorization = "YOUR_X_AUTHORIZATION_TOKEN";
 	private string API_KEY = "YOUR_API_KEY";
 
@@ -156,7 +156,7 @@ public class GooglePlaySaveManager : MonoBehaviour
 		Debug.LogError(response.DataAsText);
 		Dictionary<string,object> dataHash = (Dictionary<string,object>)BestHTTP.JSON.Json.Decode(response.DataAsText);
 
-		if(dataHash.ContainsKey("error_message"))
+		if(dataHash == null || dataHash.ContainsKey("error_message"))
 			return;
 
 		string[] DataSeparated = dataHash["data"].ToString().Split('-');

@@ -28,9 +28,14 @@ public class PersistentData : MonoBehaviour
 
 	void Awake()
 	{
+		// The first copy to wake stays Instance; a copy that wakes when its scene loads again
+		// removes itself. Instance is null until some copy's Awake has run.
+		if(_instance != null && _instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 		DontDestroyOnLoad(gameObject);
-		// The most recently woken copy becomes Instance; Instance is null until some copy's Awake
-		// has run.
 		_instance = this;
 	}
 

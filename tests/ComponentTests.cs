@@ -30,14 +30,15 @@ namespace Tests
 		{
 			using var play = new Play();
 			GameObject sound = Find("SoundManager");
-			int refreshes = 0;
-			play.Run("tap Store");
+			int refreshes = 0, listeners = Listeners;
+			play.Run("tap Store", "wait 0.1", "tap Upgrades Tab", "wait 0.1");
 			GameSignals.REFRESH_COIN_VIEW.AddListener(p => refreshes++);
 			play.Run("tap Back To Game");
 			Assert.Equal(0, refreshes);
 			play.Run("wait 0.02");
 			Assert.Equal(2, refreshes);
 			Assert.Same(sound, Find("SoundManager"));
+			Assert.Equal(listeners + 1, Listeners);
 		}
 
 		[Fact]
@@ -59,8 +60,11 @@ namespace Tests
 			play.Run("tap Settings", "tap Open Credits", "wait 0.1");
 			Assert.DoesNotContain(play.Log, line => line.Contains("(in DragScroll."));
 			play.Run("touch 320 300", "touch 320 400");
-			Assert.True(Get<tk2dUIScrollableArea>("Credit Content").Value > 0);
-			play.Run("release", "tap Close Credits", "tap Open Credits");
+			float dragged = Get<tk2dUIScrollableArea>("Credit Content").Value;
+			Assert.True(dragged > 0);
+			play.Run("release", "wait 0.1");
+			Assert.True(Get<tk2dUIScrollableArea>("Credit Content").Value > dragged);
+			play.Run("tap Close Credits", "tap Open Credits");
 			Assert.Equal(0, Get<tk2dUIScrollableArea>("Credit Content").Value);
 		}
 

@@ -34,6 +34,12 @@ namespace Tests
 			play.Run("tap Close Credits", "tap Close Settings");
 			Assert.True(Find("Title").activeSelf);
 			Assert.False(BannerView.Visible);
+			play.Run("tap Play");
+			Send(GameSignals.TOGGLE_SETTING, ("toggle", true));
+			Assert.False(Find("Setup").activeSelf);
+			play.Run("tap Close Settings");
+			Assert.True(Find("Setup").activeSelf);
+			Assert.False(Find("Title").activeSelf);
 		}
 
 		[Fact]

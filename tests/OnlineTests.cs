@@ -131,8 +131,11 @@ namespace Tests
 		public void ALogInWithoutAFacebookUserShowsAConnectionError()
 		{
 			using var play = new Play(online: true);
+			play.Run("tap Facebook", "tap OK");
 			Send(GameSignals.SHOW_RESULTS, ("data", true), ("score", 1));
-			play.Run("tap Leaderboard", "tap Log In With Facebook");
+			play.Run("tap Leaderboard");
+			Assert.True(Tappable("Log In With Facebook"));
+			play.Run("tap Log In With Facebook");
 			Assert.Equal("Connection Error!", Text("Info Message"));
 			Assert.Equal("0", FacebookManager.Instance.FB_ID);
 		}

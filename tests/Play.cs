@@ -123,6 +123,17 @@ namespace Tests
 			signal.Dispatch();
 		}
 
+		/// <summary>How many listeners all the game's signals hold.</summary>
+		public static int Listeners
+		{
+			get { return typeof(GameSignals).GetFields(BindingFlags.Static | BindingFlags.Public).Sum(signalField => ListenersOf((Signal)signalField.GetValue(null)).Count); }
+		}
+
+		static System.Collections.IList ListenersOf(Signal signal)
+		{
+			return (System.Collections.IList)typeof(Signal).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(signal);
+		}
+
 		/// <summary>Waits up to the limit, a frame at a time, until the condition holds.</summary>
 		public bool WaitFor(Func<bool> condition, float seconds)
 		{
@@ -144,7 +155,7 @@ namespace Tests
 			foreach (FieldInfo field in typeof(GameSignals).GetFields(BindingFlags.Static | BindingFlags.Public))
 			{
 				Signal signal = (Signal)field.GetValue(null);
-				((System.Collections.IList)typeof(Signal).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(signal)).Clear();
+				ListenersOf(signal).Clear();
 				signal.ClearParameters();
 			}
 			PlayerPrefs.Path = null;

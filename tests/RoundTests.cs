@@ -176,7 +176,8 @@ namespace Tests
 			StartRound(play);
 			Assert.True(play.WaitFor(() => Tappable("Bird"), 5));
 			int score = int.Parse(Text("Score"));
-			play.Run("tap Bird");
+			play.Run("tap Bird", "tap Pause", "tap Resume");
+			Assert.False(Tappable("Bird"));
 			Send(GameSignals.GUAVA_EATEN_SCORE, ("data", 5));
 			Assert.Equal(score + 10, int.Parse(Text("Score")));
 			Assert.Equal(1, marks);
@@ -238,12 +239,17 @@ namespace Tests
 		[Fact]
 		public void TheSunflowerSpewsCoinsAtAMark()
 		{
-			using var play = new Play(prefs: ("Flower_Level", 1));
+			using var play = new Play(prefs: ("Flower_Level", 5));
 			StartRound(play);
 			Send(GameSignals.GUAVA_EATEN_SCORE, ("data", 10));
 			play.Run("wait 0.1");
 			Assert.Contains("flowerspew", Sounds);
 			Assert.Contains(Engine.Objects, o => o.GetComponent<FlowerCoin>() && o.activeInHierarchy);
+			play.Run("wait 1.4", "tap Flower Coins 1", "tap Flower Coins 2", "tap Flower Coins 3", "wait 0.5");
+			Assert.Equal("53", Text("Coins"));
+			Send(GameSignals.GUAVA_EATEN_SCORE, ("data", 10));
+			play.Run("wait 3");
+			Assert.DoesNotContain(play.Log, line => line.Contains("(in Plawer"));
 		}
 
 		[Fact]

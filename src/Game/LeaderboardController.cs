@@ -158,7 +158,7 @@ namespace Game
 		}
 		/// <summary>
 		/// The result switches between the rankings and the connect button. The list is rebuilt
-		/// either way, and an error is shown on failure.
+		/// on success, and an error is shown on failure.
 		/// </summary>
 		public void OnConnectFBx(bool _result)
 		{
@@ -167,7 +167,8 @@ namespace Game
 			UserContainer.gameObject.SetActive(_result);
 			Loading.SetActive(false);
 			isloadingFB =false;
-			LoadServerLeaderboard();
+			if(_result)
+				LoadServerLeaderboard();
 
 			if(!_result)
 			{

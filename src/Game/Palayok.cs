@@ -38,6 +38,7 @@ namespace Game {
         private string BIRD_IDLE_ANIM = "Idle";
         private float flightPercentage = 0;
         private bool FlyMotionDone = true;
+        private bool tappableBeforePause;
 
         // Use this for initialization
         void Start () {
@@ -144,14 +145,15 @@ namespace Game {
         }
         void OnPauseGame(ISignalParameters parameters)
         {
-            // Pausing hides the tap target; unpausing restores it only if no flight is in
-            // progress, since a bird mid-flight must not be tappable.
+            // Pausing hides the tap target; unpausing restores it as it was before the pause, only
+            // if no flight is in progress, since a bird mid-flight must not be tappable.
             if(parameters.HasParameter("toggle")){
                 if(bool.Parse(parameters.GetParameter("toggle").ToString())){
+                    tappableBeforePause = me_collisionBox.enabled;
                     me_collisionBox.enabled = false;
                 }else{
                     if(FlyMotionDone)
-                        me_collisionBox.enabled = true;
+                        me_collisionBox.enabled = tappableBeforePause;
                 }
             }
         }

@@ -127,7 +127,7 @@ public class Plawer : MonoBehaviour {
     IEnumerator ISpawnFlowerCoinInterval()
     {
         int A = 0;
-        while( (coinsToSpawn - 1) >= 0)
+        while( (coinsToSpawn - 1) >= 0 && A < totalCoinPool)
         {
             if (!flower_coin_Pool[A].activeInHierarchy)
             {

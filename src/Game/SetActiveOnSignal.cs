@@ -41,7 +41,7 @@ namespace Game
 			signal.AddListener(OnDispatch);
 		}
 
-		void OnApplicationQuit()
+		void OnDestroy()
 		{
 			signal.RemoveListener(OnDispatch);
 		}

@@ -24,7 +24,7 @@ namespace Game
 			signal.AddListener(SetSkybox);
 		}
 		
-		void OnApplicationQuit()
+		void OnDestroy()
 		{
 			signal.RemoveListener(SetSkybox);
 		}

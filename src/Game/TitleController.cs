@@ -34,6 +34,11 @@ namespace Game
 		/// the store returns to the screen it came from.
 		/// </summary>
 		private bool tempOpenedIAPOnSetup;
+		/// <summary>
+		/// Records whether the setup screen was showing when settings, tutorial or more games
+		/// opened, so closing them shows setup again.
+		/// </summary>
+		private bool tempToggledOnSetup;
 
 		[SerializeField]
 		private GameObject ConfirmWindow;
@@ -384,15 +389,16 @@ namespace Game
 		}
 		
 		/// <summary>
-		/// toggle true hides the current screen and false shows it; the setup view is checked
-		/// first, so while setup is visible the title view is left alone.
+		/// toggle true hides the current screen and false shows it again; the setup view is
+		/// checked first, so while setup is visible, or was hidden here, the title view is left alone.
 		/// </summary>
 		void ToggleTitleScreen(Common.Signal.ISignalParameters parameters)
 		{
 			if(parameters.HasParameter("toggle"))
 			{
-				if(SetupView.activeInHierarchy)
+				if(SetupView.activeInHierarchy || tempToggledOnSetup)
 				{
+					tempToggledOnSetup = bool.Parse(parameters.GetParameter("toggle").ToString());
 					SetupView.SetActive(!bool.Parse(parameters.GetParameter("toggle").ToString()));
 				}
 				else

@@ -34,7 +34,7 @@ namespace Game
 			GameSignals.UPDATE_LEVEL_DISPLAY.AddListener (UpdateLevelDisplay);
 		}
 				
-		void OnApplicationQuit() {
+		void OnDestroy() {
 			GameSignals.UPDATE_LEVEL_DISPLAY.RemoveListener (UpdateLevelDisplay);
 		}
 		
