@@ -76,7 +76,7 @@ public class APILeaderboardSystem : MonoBehaviour
 
 		Dictionary<string,object> dataHash = (Dictionary<string,object>)BestHTTP.JSON.Json.Decode(response.DataAsText);
 
-		if(dataHash.ContainsKey("error_message"))
+		if(dataHash == null || dataHash.ContainsKey("error_message"))
 			return;
 
 		LeaderboardRankin_List.Clear();

@@ -26,7 +26,7 @@ public class BlockerBehavior : MonoBehaviour
 			yield return new WaitForSeconds (1.0f);
 			blocker_text.text = "Syncing Data...";
 			yield return new WaitForSeconds (1.0f);
-			timeOutTime += 3;
+			timeOutTime += 4;
 			Debug.LogError (timeOutTime);
 			if(timeOutTime >= 30)
 			{

@@ -78,6 +78,7 @@ namespace Game
                 isFeinting = false;
                 isFalling = false;
                 iTween.MoveAdd(gameObject, iTween.Hash("x", -8.5f, "y", transform.localPosition.x + 4f, "time", 2.0f, "delay", 0.1f, "easetype", "easeoutcirc"));
+                StartCoroutine(TimeLife(2f));
             }
         }
         private void AnimReset(ISignalParameters parameters)

@@ -47,6 +47,7 @@ namespace Game{
 			me_button.OnClick += () => {ActivateAbility();};
 			
 			me_collisionBox = GetComponent<BoxCollider>();
+			GameSignals.END_GAME.AddListener(OnEndGame);
 			// Recorded before SetCostume swaps the animator, so it is the prefab's rest position
 			// that later animations return to.
 			initPos = gwapple_anim.transform.localPosition;

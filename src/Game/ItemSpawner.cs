@@ -326,8 +326,8 @@ namespace Game{
 					if(count>=data.NumberOfGuavaInPattern()){
 						break;
 					}
-					// Every gap uses the delay of entry 1, not that of the entry just spawned.
-					yield return new WaitForSeconds(data.GetPattern(1).delay);
+					// Each gap is the delay of the entry that falls next.
+					yield return new WaitForSeconds(data.GetPattern(count).delay);
                 }
             }
 			

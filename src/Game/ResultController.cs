@@ -105,6 +105,8 @@ namespace Game {
 
         void OnCompareTime(HTTPRequest request, HTTPResponse response)
         {
+            if (response == null)
+                return;
             Dictionary<string, object> dict =
                 (Dictionary<string, object>)BestHTTP.JSON.Json.Decode(response.DataAsText);
             var timeWithTZ = dict["data"].ToString().Split(' ');
@@ -123,13 +125,15 @@ namespace Game {
         //Ads Stuff
         void OnGetServerTimer(HTTPRequest request, HTTPResponse response)
         {
+            if (response == null)
+                return;
             Dictionary<string, object> dict =
                 (Dictionary<string, object>)BestHTTP.JSON.Json.Decode(response.DataAsText);
             var timeWithTZ = dict["data"].ToString().Split(' ');
             var parseHour = timeWithTZ[1].ToString().Split(':');
             string targetTime = dict["data"].ToString() + " AM";
 
-            if (int.Parse(parseHour[0].ToString()) > 12 ) {
+            if (int.Parse(parseHour[0].ToString()) >= 12 ) {
                 targetTime = timeWithTZ[0] + " " + (int.Parse(parseHour[0]) - 12) + ":" + parseHour[1] + ":" + parseHour[2] + " PM";
             }
 

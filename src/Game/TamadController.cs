@@ -358,6 +358,7 @@ namespace Game
 				tamad_anim.AnimationCompleted = AnimDone_Bite;
 				tamad_anim.AnimationEventTriggered = null;
 				
+				tamad_anim.transform.localPosition = biteSprtPosOffset;
 				tamad_anim.Play(BITE_MOUTH_ANIM);
 			}
 			
