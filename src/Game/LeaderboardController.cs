@@ -330,20 +330,20 @@ namespace Game
 				}
 				
 				// When the user ranks below 10, slots 10 to 12 show the previous rank, the user
-				// and the next rank. The neighbour indexes are zero-based, so rank 12 gives neo 10
+				// and the next rank. The neighbour indexes are zero-based, so rank 12 gives prev 10
 				// and next 12.
 				if(FacebookManager.Instance.UserRanking.Rank>10)
 				{
-					int neo=FacebookManager.Instance.UserRanking.Rank - 2;
+					int prev=FacebookManager.Instance.UserRanking.Rank - 2;
 					//prev rank
-					if(FBContainer[neo]!=null)
+					if(FBContainer[prev]!=null)
 					{
 						FBContainer[10] = Instantiate(RankContainerAPref.gameObject, initPos + Vector3.down * 11, Quaternion.identity) as GameObject;
 						FBContainer[10].GetComponent<RankContainer>().setContainerContents(
-							FBLeaderboardRankings[neo].Rank,
-							FBLeaderboardRankings[neo].Name,
-							FBLeaderboardRankings[neo].Score,
-							FBLeaderboardRankings[neo].ProfilePic);						
+							FBLeaderboardRankings[prev].Rank,
+							FBLeaderboardRankings[prev].Name,
+							FBLeaderboardRankings[prev].Score,
+							FBLeaderboardRankings[prev].ProfilePic);						
 						FBContainer[10].transform.parent=FBLeaderboardParent.transform;
 						
 					}
@@ -351,7 +351,7 @@ namespace Game
 					{
 						FBContainer[10] = Instantiate(RankContainerAPref.gameObject, initPos + Vector3.down * 11, Quaternion.identity) as GameObject;
 						FBContainer[10].GetComponent<RankContainer>().setContainerContents(
-							neo,
+							prev,
 							"Unknown",0,null);
 						FBContainer[10].transform.parent=FBLeaderboardParent.transform;
 					}

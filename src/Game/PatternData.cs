@@ -38,11 +38,11 @@ namespace Game
 			guavaInPattern = node.Children.Count-1;
 			spawnRateMark_Low = int.Parse(patternCharac.GetAttribute("lowSpawnRate").ToString());
 			for(int x = 1; x < node.Children.Count;x++){
-			SimpleXmlNode node2 = node.Children[x];
+			SimpleXmlNode guavaNode = node.Children[x];
 				p_Guava[x-1] = new GuavaData();
 				
 				// An unknown type leaves the GuavaData default guavaType.
-				switch(node2.GetAttribute("type")){
+				switch(guavaNode.GetAttribute("type")){
 				case "fresh":
 					p_Guava[x-1].guavaType = GuavaData.GuavaType.NORMAL;
 					break;
@@ -54,23 +54,23 @@ namespace Game
 					break;
 				}
 
-				p_Guava[x-1].fallSpeed = float.Parse(node2.GetAttribute("speed").ToString());
+				p_Guava[x-1].fallSpeed = float.Parse(guavaNode.GetAttribute("speed").ToString());
 				
-				if(int.Parse(node2.GetAttribute("swerve").ToString())==1)
+				if(int.Parse(guavaNode.GetAttribute("swerve").ToString())==1)
 					p_Guava[x-1].isSwerving = true;
 				
-				if(int.Parse(node2.GetAttribute("fade").ToString())==1)
+				if(int.Parse(guavaNode.GetAttribute("fade").ToString())==1)
 					p_Guava[x-1].isFading = true;
 				
 				// A positive feint value both turns feinting on and sets its speed. A value of 0
 				// or less leaves both at their defaults.
-				if(int.Parse(node2.GetAttribute("feint").ToString())>0){
+				if(int.Parse(guavaNode.GetAttribute("feint").ToString())>0){
 					p_Guava[x-1].isFeinting = true;
-					p_Guava[x-1].feintSpeed = int.Parse(node2.GetAttribute("feint").ToString());
+					p_Guava[x-1].feintSpeed = int.Parse(guavaNode.GetAttribute("feint").ToString());
 				}
 
 
-				p_Guava[x-1].delay = float.Parse(node2.GetAttribute("spawnDelay").ToString());
+				p_Guava[x-1].delay = float.Parse(guavaNode.GetAttribute("spawnDelay").ToString());
 			}
 
 		}

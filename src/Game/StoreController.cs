@@ -858,15 +858,14 @@ namespace Game
 		/// </summary>
 		private void ReadUpgradeXMLFile()
 		{
-			SimpleXmlReader simpleXmlReader = new SimpleXmlReader();
-			SimpleXmlNode simpleXmlNode = simpleXmlReader.Read(UpgradeData.text).FindFirstNodeInChildren("Upgrades");
-			int num = simpleXmlNode.Children.Count;
+			SimpleXmlReader reader = new SimpleXmlReader();
+			SimpleXmlNode upgradesNode = reader.Read(UpgradeData.text).FindFirstNodeInChildren("Upgrades");
 			this.dataMap = new Dictionary<string, UpgradeData>();
-			for (int i = 0; i < num; i++)
+			for (int i = 0; i < upgradesNode.Children.Count; i++)
 			{
-				SimpleXmlNode simpleXmlNode2 = simpleXmlNode.Children[i];
-				UpgradeData data = new UpgradeData(simpleXmlNode2);
-				this.dataMap[simpleXmlNode2.GetAttribute("name")] = data;
+				SimpleXmlNode node = upgradesNode.Children[i];
+				UpgradeData data = new UpgradeData(node);
+				this.dataMap[node.GetAttribute("name")] = data;
 			}
 		
 		
