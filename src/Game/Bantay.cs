@@ -111,7 +111,7 @@ namespace Game
 
 			// bantay_anim and bantaySprt are reassigned below because the destroyed child's
 			// components must no longer be used.
-			GameObject go_dog = (GameObject)GameObject.Instantiate(Resources.Load(dirPath, typeof(GameObject))) as GameObject;
+			GameObject go_dog = GameObject.Instantiate(Resources.Load(dirPath, typeof(GameObject))) as GameObject;
 			go_dog.transform.parent = transform;
 			go_dog.transform.localPosition = pos;
 			go_dog.transform.localScale = scale;

@@ -83,54 +83,54 @@ namespace Game
 		private void SelectAnimLibrary()
 		{
 			UnityEngine.Object.Destroy(this.juanCostume.gameObject);
-			string text = string.Empty;
+			string path = string.Empty;
 			switch (this.curCostume)
 			{
 			case CostumeManager.Costume.Default:
-				text += "CostumeJuan/Default";
+				path += "CostumeJuan/Default";
 				break;
 			case CostumeManager.Costume.Santa:
-				text += "CostumeJuan/Santa";
+				path += "CostumeJuan/Santa";
 				break;
 			case CostumeManager.Costume.Newyear:
-				text += "CostumeJuan/NewYear";
+				path += "CostumeJuan/NewYear";
 				break;
 			case CostumeManager.Costume.Bear:
-				text += "CostumeJuan/Bear";
+				path += "CostumeJuan/Bear";
 				break;
 			case CostumeManager.Costume.Sentai:
-				text += "CostumeJuan/Sentai";
+				path += "CostumeJuan/Sentai";
 				break;
 			case CostumeManager.Costume.Katipunero:
-				text += "CostumeJuan/Katipunero";
+				path += "CostumeJuan/Katipunero";
 				break;
 			case CostumeManager.Costume.Boracay:
-				text += "CostumeJuan/Boracay";
+				path += "CostumeJuan/Boracay";
 				break;
 			case CostumeManager.Costume.CityHall:
-				text += "CostumeJuan/CityHall";
+				path += "CostumeJuan/CityHall";
 				break;
 			case CostumeManager.Costume.Luneta:
-				text += "CostumeJuan/Luneta";
+				path += "CostumeJuan/Luneta";
 				break;
 			case CostumeManager.Costume.GMA:
-				text += "CostumeJuan/GMA";
+				path += "CostumeJuan/GMA";
 				break;
 			case CostumeManager.Costume.ChineseNewYear:
-				text += "CostumeJuan/ChineseNewYear";
+				path += "CostumeJuan/ChineseNewYear";
 				break;
 			case CostumeManager.Costume.Valentines:
-				text += "CostumeJuan/Valentines";
+				path += "CostumeJuan/Valentines";
 				break;
 			}
 			// Resource paths must match prefabs under a Resources folder. The path mostly follows
 			// the member name, except Newyear, which loads "NewYear".
-			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load(text, typeof(GameObject))) as GameObject;
-			gameObject.layer = 10;
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
-			gameObject.transform.position = new Vector3(0f, 0.3f, 0f);
-			this.juanCostume = gameObject.GetComponent<tk2dSpriteAnimator>();
+			GameObject costume = UnityEngine.Object.Instantiate(Resources.Load(path, typeof(GameObject))) as GameObject;
+			costume.layer = 10;
+			costume.transform.parent = base.transform;
+			costume.transform.localScale = new Vector3(1.5f, 1.5f, 1f);
+			costume.transform.position = new Vector3(0f, 0.3f, 0f);
+			this.juanCostume = costume.GetComponent<tk2dSpriteAnimator>();
 		}
 
 		/// <summary>
@@ -246,9 +246,9 @@ namespace Game
 				{
 					this.curCostume = CostumeManager.Costume.Default;
 				}
-				// Wraps forward: Default (11) + 1 = 12, and 12 - 1 == 11, so it becomes Santa (0).
+				// Wraps forward: one step past Default becomes Santa (0).
 				// This only handles one step past the end.
-				if ((int)(this.curCostume - 1) == 11)
+				if (this.curCostume - 1 == CostumeManager.Costume.Default)
 				{
 					this.curCostume = CostumeManager.Costume.Santa;
 				}
